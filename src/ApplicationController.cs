@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ApplicationController : MonoBehaviour {
+
+	public static string selectedLevel = "";
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public enum ControlMode { GYRO, BUTTONS, STEERING_WHEEL, JOYSTICK }
+
+public enum AccelerationMode { AUTO, MANUAL }
+
+[System.Serializable]
+public class ControlModeMapping {
+	public ControlMode controlMode;
+	public AccelerationMode accelerationMode;
+	public GameObject rootGO;
+	public Image gasSprite;
+	public Image brakeSprite;
+	public GameObject slowMotionBGGO;
+	public GameObject slowMotionFGGO;
+	public GameObject slowMotionClickArea;
+	[HideInInspector]
+	public Image slowMotionFGImage;
+}

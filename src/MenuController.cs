@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum MenuState { LEVELSELECT }
+
+public class MenuController : MonoBehaviour {
+
+	public static MenuState menuState;
+}
