@@ -1,8 +1,5 @@
 // The start: plays Unity's part for the game's scripts. Menu and Race build the scenes as the scene files would;
 // Main reads commands from standard input, runs them, and prints what each changes.
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -146,18 +143,18 @@ public static class Program {
 		hud.steeringWheelTransform = Child (car, "steeringWheel").transform;
 		hud.WheelSliderTransform = Child (hud, "wheelSlider").AddComponent<RectTransform> ();
 		hud.pauseButtonGO = Child (hud, "pauseButton");
-		hud.slowMotionEmptyColor = new Color (1f, 0f, 0f);
-		hud.slowMotionHalfColor = new Color (1f, 1f, 0f);
-		hud.slowMotionFullColor = new Color (0f, 1f, 0f);
-		Make<CameraController> ("Camera").offsets = new[] { new Vector3 (0f, 3f, -8f), new Vector3 (0f, 1.2f, 0.5f), new Vector3 (0f, 30f, -5f) };
+		hud.slowMotionEmptyColor = new (1f, 0f, 0f);
+		hud.slowMotionHalfColor = new (1f, 1f, 0f);
+		hud.slowMotionFullColor = new (0f, 1f, 0f);
+		Make<CameraController> ("Camera").offsets = new Vector3[] { new (0f, 3f, -8f), new (0f, 1.2f, 0.5f), new (0f, 30f, -5f) };
 		var track = new GameObject ("Track");
 		Tile (track, "straight", 0, 1, 2);
 		Tile (track, "curve", 1, 0, 1);
 		var level = track.AddComponent<LevelController> ();
-		level.fogColor = new Color (0.6f, 0.7f, 0.8f);
+		level.fogColor = new (0.6f, 0.7f, 0.8f);
 		level.lightmapTexture = new Texture2D { name = "lightmap" };
-		level.activeTiles = new List<LevelTile> ();
-		level.usableTiles = new List<LevelTile> ();
+		level.activeTiles = new ();
+		level.usableTiles = new ();
 		var night = Child (null, "NightLight", false);
 		night.AddComponent<LightActive> ().light = Child (night.transform, "light", false);
 		night.SetActive (true);
@@ -170,7 +167,7 @@ public static class Program {
 		tile.nextTileTypes = new[] { next };
 		tile.minRepeat = tile.maxRepeat = repeat;
 		tile.tileGround = Child (g.transform, "ground").AddComponent<MeshFilter> ();
-		tile.tileGround.sharedMesh = new Mesh { bounds = new Bounds { size = new Vector3 (10f, 0f, 20f) } };
+		tile.tileGround.sharedMesh = new () { bounds = new () { size = new (10f, 0f, 20f) } };
 		g.SetActive (true);
 	}
 }

@@ -8,20 +8,9 @@ public class CameraController : MonoBehaviour {
 
 	private static CameraController _instance;
 
-	public static CameraController instance {
-		get {
-			if (_instance == null) {
-				_instance = FindObjectOfType<CameraController>();
-			}
-			return _instance;
-		}
-	}
+	public static CameraController instance { get { if (_instance == null) { _instance = FindObjectOfType<CameraController>(); } return _instance; } }
 
-	public float cameraNearLimit {
-		get { return transform.position.z; }
-	}
+	public float cameraNearLimit { get { return transform.position.z; } }
 
-	private void Update () {
-		transform.position = CarController.instance.transform.position + offsets [(int)DataController.instance.cameraMode];
-	}
+	private void Update () { transform.position = CarController.instance.transform.position + offsets [(int)DataController.instance.cameraMode]; }
 }

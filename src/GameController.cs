@@ -14,17 +14,11 @@ public class GameController : MonoBehaviour {
 		setSlowMotion (false);
 	}
 
-	private void OnEnable () {
-		InputController.slowmotionPressed += slowmotionPressed;
-	}
+	private void OnEnable () { InputController.slowmotionPressed += slowmotionPressed; }
 
-	private void OnDisable () {
-		InputController.slowmotionPressed -= slowmotionPressed;
-	}
+	private void OnDisable () { InputController.slowmotionPressed -= slowmotionPressed; }
 
-	private void slowmotionPressed () {
-		setSlowMotion (!InputController.isSlowMotionActive && slowmotionTimeLeft > 0f);
-	}
+	private void slowmotionPressed () { setSlowMotion (!InputController.isSlowMotionActive && slowmotionTimeLeft > 0f); }
 
 	private void setSlowMotion (bool active) {
 		InputController.isSlowMotionActive = active;

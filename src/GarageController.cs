@@ -6,16 +6,7 @@ public class GarageController : MonoBehaviour {
 
 	private static GarageController _instance;
 
-	public static GarageController instance {
-		get {
-			if (_instance == null) {
-				_instance = FindObjectOfType<GarageController>();
-			}
-			return _instance;
-		}
-	}
+	public static GarageController instance { get { if (_instance == null) { _instance = FindObjectOfType<GarageController>(); } return _instance; } }
 
-	public void display () {
-		container.SetActive (true);
-	}
+	public void display () { container.SetActive (true); }
 }

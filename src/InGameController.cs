@@ -11,24 +11,18 @@ public class InGameController : MonoBehaviour {
 
 	public float seconds = 3f;
 
-	private void Start () {
-		StartCoroutine (countdown ());
-	}
+	private void Start () { StartCoroutine (countdown ()); }
 
 	private IEnumerator countdown () {
 		do {
 			yield return null;
 		} while (TutorialController.isOpen);
 		GameController.gameStatus = GameStatus.STARTING;
-		if (screenTimerBegan != null) {
-			screenTimerBegan.Invoke ();
-		}
+		if (screenTimerBegan != null) { screenTimerBegan.Invoke (); }
 		for (float left = seconds; left > 0f; left -= Time.deltaTime) {
 			yield return null;
 		}
 		GameController.gameStatus = GameStatus.INGAME;
-		if (screenTimerEnded != null) {
-			screenTimerEnded.Invoke ();
-		}
+		if (screenTimerEnded != null) { screenTimerEnded.Invoke (); }
 	}
 }

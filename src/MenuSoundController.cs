@@ -10,14 +10,7 @@ public class MenuSoundController : MonoBehaviour {
 	private int next;
 	private static MenuSoundController _instance;
 
-	public static MenuSoundController instance {
-		get {
-			if (_instance == null) {
-				_instance = FindObjectOfType<MenuSoundController>();
-			}
-			return _instance;
-		}
-	}
+	public static MenuSoundController instance { get { if (_instance == null) { _instance = FindObjectOfType<MenuSoundController>(); } return _instance; } }
 
 	public void playFromPool (AudioType type) {
 		AudioSource source = pool [next];

@@ -6,16 +6,7 @@ public class ModeSelectController : MonoBehaviour {
 
 	private static ModeSelectController _instance;
 
-	public static ModeSelectController instance {
-		get {
-			if (_instance == null) {
-				_instance = FindObjectOfType<ModeSelectController>();
-			}
-			return _instance;
-		}
-	}
+	public static ModeSelectController instance { get { if (_instance == null) { _instance = FindObjectOfType<ModeSelectController>(); } return _instance; } }
 
-	public void display () {
-		container.SetActive (true);
-	}
+	public void display () { container.SetActive (true); }
 }

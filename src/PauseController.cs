@@ -8,9 +8,7 @@ public class PauseController : MonoBehaviour {
 
 	private float timeScale = 1f;
 
-	private void Awake () {
-		isOpen = false;
-	}
+	private void Awake () { isOpen = false; }
 
 	private void OnEnable () {
 		InputController.pausePressed += pausePressed;

@@ -15,14 +15,7 @@ public class PopupController : MonoBehaviour {
 
 	private static PopupController _instance;
 
-	public static PopupController instance {
-		get {
-			if (_instance == null) {
-				_instance = FindObjectOfType<PopupController>();
-			}
-			return _instance;
-		}
-	}
+	public static PopupController instance { get { if (_instance == null) { _instance = FindObjectOfType<PopupController>(); } return _instance; } }
 
 	public static void display (string title, string message) {
 		instance.titleText.text = title;
@@ -41,9 +34,7 @@ public class PopupController : MonoBehaviour {
 		button.GetComponent<Image> ().color = instance.buttonColors [(int)color];
 		button.GetComponent<Button> ().onClick.AddListener (() => {
 			instance.container.SetActive (false);
-			if (action != null) {
-				action.Invoke ();
-			}
+			if (action != null) { action.Invoke (); }
 		});
 	}
 }

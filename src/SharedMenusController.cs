@@ -7,20 +7,9 @@ public class SharedMenusController : MonoBehaviour {
 
 	private static SharedMenusController _instance;
 
-	public static SharedMenusController instance {
-		get {
-			if (_instance == null) {
-				_instance = FindObjectOfType<SharedMenusController>();
-			}
-			return _instance;
-		}
-	}
+	public static SharedMenusController instance { get { if (_instance == null) { _instance = FindObjectOfType<SharedMenusController>(); } return _instance; } }
 
-	public void displayCenterBG () {
-		centerBG.SetActive (true);
-	}
+	public void displayCenterBG () { centerBG.SetActive (true); }
 
-	public void hideCenterBG () {
-		centerBG.SetActive (false);
-	}
+	public void hideCenterBG () { centerBG.SetActive (false); }
 }

@@ -15,14 +15,7 @@ public class TutorialController : MonoBehaviour {
 	private bool begun;
 	private static TutorialController _instance;
 
-	public static TutorialController instance {
-		get {
-			if (_instance == null) {
-				_instance = FindObjectOfType<TutorialController>();
-			}
-			return _instance;
-		}
-	}
+	public static TutorialController instance { get { if (_instance == null) { _instance = FindObjectOfType<TutorialController>(); } return _instance; } }
 
 	public static void closeActiveTutorial () {
 		instance.stepPanels [(int)instance.activeStep].SetActive (false);
@@ -38,14 +31,10 @@ public class TutorialController : MonoBehaviour {
 		activeStep = step;
 		isOpen = true;
 		stepPanels [(int)step].SetActive (true);
-		if (tutorialVisibilityChanged != null) {
-			tutorialVisibilityChanged.Invoke (step);
-		}
+		if (tutorialVisibilityChanged != null) { tutorialVisibilityChanged.Invoke (step); }
 	}
 
-	private void Awake () {
-		isOpen = false;
-	}
+	private void Awake () { isOpen = false; }
 
 	private void Update () {
 		if (!begun) {

@@ -1,4 +1,4 @@
-// Stand-in for the Cytaren ad SDK: serves no ad; it keeps whether a banner shows and how many interstitials were shown, and prints a line for each call.
+// Stand-in for the Cytaren ad SDK: serves no ad, keeps the banner's state and the interstitial count, prints a line a call.
 public enum BannerPosition { TOP }
 public enum BannerSize { SMART }
 

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's objects, components and scene (UnityEngine.dll): no renderer, no physics.
-// Scene, Frame and Unload are the host's side of the engine, which a game's scripts never call.
 using System.Collections;
 using System.Reflection;
 
@@ -13,29 +12,22 @@ namespace UnityEngine {
 		public static Object FindObjectOfType (Type type) => Scene.objects.Where (g => g.activeInHierarchy).SelectMany (g => g.components).FirstOrDefault (type.IsInstanceOfType);
 
 		public static GameObject Instantiate (GameObject original) {
-			var map = new Dictionary<Object, Object> ();
-			var copy = Clone (original, map);
-			foreach (var c in map.Values.OfType<Component> ())
-				foreach (var f in c.GetType ().GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (f.GetValue (c) is Object o && map.TryGetValue (o, out var mapped)) f.SetValue (c, mapped);
-					else if (f.GetValue (c) is Events.UnityEvent) f.SetValue (c, new Events.UnityEvent ()); // runtime listeners are not copied
+			var copy = Clone (original);
 			copy.Refresh ();
 			return copy;
 		}
 
-		static GameObject Clone (GameObject original, Dictionary<Object, Object> map) {
+		static GameObject Clone (GameObject original) {
 			var copy = new GameObject (original.name) { activeSelf = original.activeSelf };
-			map[original] = copy;
-			map[original.transform] = copy.transform;
-			copy.transform.localPosition = original.transform.localPosition;
-			copy.transform.localEulerAngles = original.transform.localEulerAngles;
-			copy.transform.localScale = original.transform.localScale;
-			foreach (var c in original.components.Where (c => c != original.transform)) {
+			var t = original.transform;
+			(copy.transform.localPosition, copy.transform.localEulerAngles, copy.transform.localScale) = (t.localPosition, t.localEulerAngles, t.localScale);
+			foreach (var c in original.components.Where (c => c != t)) {
 				var n = (Component)c.MemberwiseClone ();
 				if (n is MonoBehaviour b) b.awoken = b.enabledNow = b.started = false;
-				map[c] = copy.Attach (n);
+				if (n is UI.Button button) button.onClick = new (); // runtime listeners are not copied
+				copy.Attach (n);
 			}
-			foreach (var child in original.transform.children) Clone (child.gameObject, map).transform.SetParent (copy.transform, false);
+			foreach (var child in t.children) Clone (child.gameObject).transform.SetParent (copy.transform, false);
 			return copy;
 		}
 
@@ -88,11 +80,9 @@ namespace UnityEngine {
 			set => localPosition = parent == null ? value : value - parent.position;
 		}
 		public void SetParent (Transform p, bool worldPositionStays) {
-			var world = position;
 			parent?.children.Remove (this);
 			parent = p;
 			p?.children.Add (this);
-			if (worldPositionStays) position = world;
 			gameObject.Refresh ();
 		}
 		public Transform FindChild (string n) => children.FirstOrDefault (c => c.name == n);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's rendering, lighting and sound types (UnityEngine.dll): value holders, no renderer and no sound device.
+// Stand-in for Unity's rendering, lighting and sound types: value holders, no renderer and no sound device.
 namespace UnityEngine {
 	public class Texture2D : Object { }
 	public class Material : Object { }

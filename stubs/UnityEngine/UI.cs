@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI, event system and events (UnityEngine.UI.dll and UnityEngine.dll): what a widget holds, no drawing.
+// Stand-in for Unity's UI, event system and events: what a widget holds, no drawing.
 namespace UnityEngine.UI {
 	public class Image : Component {
 		public Color color = new (1f, 1f, 1f);

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's values, time, input, saved preferences and logging (UnityEngine.dll).
-// Input's keys, axes and acceleration are set by the host, as a device would.
 namespace UnityEngine {
 	public struct Vector2 {
 		public float x, y;

@@ -1,6 +1,5 @@
-// Stand-in for Unity's asset bundle download and cache (WWW, Caching, Application in UnityEngine.dll).
-// The bundle server is a local folder named by the BUNDLE_DIR environment variable: a URL's path is read from under it,
-// a quarter of the file a frame. The URL's host is never called.
+// Stand-in for Unity's bundle download and cache, and for the bundle server: a URL's path is read from under
+// the folder named by BUNDLE_DIR, a quarter a frame. The URL's host is never called.
 namespace UnityEngine {
 	public class AssetBundle : Object { }
 
@@ -32,7 +31,7 @@ namespace UnityEngine {
 				w.file.Dispose ();
 				loading.Remove (w);
 				cached.Add ((w.url, w.version));
-				w.assetBundle = new AssetBundle { name = Path.GetFileNameWithoutExtension (w.url) };
+				w.assetBundle = new ();
 			}
 		}
 	}
