@@ -1,5 +1,4 @@
-// The start: plays Unity's part for the game's scripts. Menu and Race build the scenes as the scene files would;
-// Main reads commands from standard input, runs them, and prints what each changes.
+// The start: plays Unity's part. Menu and Race build the scenes as their files would; Main runs typed commands.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -35,7 +34,6 @@ public static class Program {
 		}
 	}
 
-	// A UI button or EventTrigger calling a public method (or a Button's onClick), as a scene wires it.
 	static void Call (string component, string method, string arg) {
 		var type = new[] { typeof (InputController), typeof (GameObject), typeof (Button) }.SelectMany (t => t.Assembly.GetTypes ()).FirstOrDefault (t => t.Name == component);
 		var target = type == null ? null : UnityEngine.Object.FindObjectOfType (type);
@@ -45,7 +43,7 @@ public static class Program {
 		else m.Invoke (m.IsStatic ? null : target, BindingFlags.DoNotWrapExceptions, null, m.GetParameters ().Select (p => Convert.ChangeType (arg, p.ParameterType)).ToArray (), null);
 	}
 
-	public static List<string> Snapshot () {
+	static List<string> Snapshot () {
 		var s = Scene.objects.Where (g => g.activeInHierarchy).Select (g => string.Join (" ", g.GetComponents<Component> ().Select (Describe).Prepend (Path (g.transform)).Where (d => d != null))).Where (l => !l.StartsWith ("Track")).ToList ();
 		var d = DataController.instance;
 		if (d != null) s.Add ($"control {d.controlMode} {d.accelerationMode} camera {d.cameraMode} sensitivity {d.sensitivity} coins {d.coins}");
@@ -142,7 +140,7 @@ public static class Program {
 		hud.steeringWheelCameraGO = Child (hud, "steeringWheelCamera", false);
 		hud.steeringWheelTransform = Child (car, "steeringWheel").transform;
 		hud.WheelSliderTransform = Child (hud, "wheelSlider").AddComponent<RectTransform> ();
-		hud.pauseButtonGO = Child (hud, "pauseButton");
+		hud.pauseButtonGO = Child (hud, "pauseButton", false);
 		hud.slowMotionEmptyColor = new (1f, 0f, 0f);
 		hud.slowMotionHalfColor = new (1f, 1f, 0f);
 		hud.slowMotionFullColor = new (0f, 1f, 0f);

@@ -27,5 +27,5 @@ static class Host {
 	public static void Press (KeyCode key) { Input.down.Add (key); Frames (1); }
 	public static bool Shown (string name) => Scene.objects.First (g => g.name == name).activeInHierarchy;
 	public static double R (float f) => Math.Round (f, 3);
-	public static string Sound (int source) => MenuSoundController.instance.pool[source].clip?.name;
+	public static string Sound (int source) => MenuSoundController.instance.pool[source] is { isPlaying: true } s ? s.clip.name : null;
 }

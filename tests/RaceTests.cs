@@ -163,8 +163,9 @@ public class RaceTests {
 		Frames (300);
 		Assert.Equal ((1.0, 0.4), (R (meter.color.r), R (meter.color.g)));
 		Frames (200);
+		Assert.Equal ((false, 0f, 1f), (InputController.isSlowMotionActive, GameController.slowmotionTimeLeft, Time.timeScale));
 		hud.slowmotionClicked ();
-		Assert.Equal ((false, 0f), (InputController.isSlowMotionActive, GameController.slowmotionTimeLeft));
+		Assert.False (InputController.isSlowMotionActive);
 	}
 
 	[Fact]
@@ -176,7 +177,7 @@ public class RaceTests {
 		Assert.True (Shown ("slowmotionTutorial") && !hud.pauseButtonGO.activeSelf);
 		TutorialController.closeActiveTutorial ();
 		Frames (1);
-		Assert.False (TutorialController.isOpen || hud.pauseButtonGO.activeSelf || clickArea.activeSelf);
+		Assert.False (TutorialController.isOpen || Shown ("slowmotionTutorial") || hud.pauseButtonGO.activeSelf || clickArea.activeSelf);
 		Frames (155);
 		Assert.True (GameController.gameStatus == GameStatus.INGAME && hud.pauseButtonGO.activeSelf && clickArea.activeSelf);
 		Scene.Unload ();
