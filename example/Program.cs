@@ -20,7 +20,7 @@ public static class Program {
 
 	static void Run (string[] a) {
 		switch (a[0]) {
-		case "load": Scene.Unload (); if (a[1] == "menu") Menu (); else Race (); break;
+		case "load": Scene.Unload (); if (a[1] == "menu") Menu (); else Race (); Scene.Frame (0.02f); break;
 		case "call": Call (a[1], a[2], a.Length > 3 ? a[3] : null); break;
 		case "key": Input.down.Add (Enum.Parse<KeyCode> (a[1])); break;
 		case "axis": Input.axes[a[1]] = float.Parse (a[2]); break;
