@@ -106,6 +106,7 @@ namespace UnityEngine {
 		public void StartCoroutine (IEnumerator routine) { if (routine.MoveNext ()) Scene.coroutines.Add (routine); }
 	}
 
+	// The host's side of the engine, which the game's scripts never call.
 	public static class Scene {
 		public static readonly List<GameObject> objects = new ();
 		internal static List<MonoBehaviour> behaviours = new ();
