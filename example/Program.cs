@@ -132,10 +132,11 @@ public static class Program {
 		var hud = Make<InputController> ("HUD");
 		hud.controlModeMappings = Enum.GetValues<ControlMode> ().SelectMany (c => Enum.GetValues<AccelerationMode> ().Select (a => {
 			var root = Child (hud, $"{c}_{a}", false);
-			Child (root.transform, "slowmotionFG").AddComponent<Image> ();
+			var fg = Child (root.transform, "slowmotionFG");
+			fg.AddComponent<Image> ();
 			return new ControlModeMapping { controlMode = c, accelerationMode = a, rootGO = root,
 				gasSprite = Child (root.transform, "gas").AddComponent<Image> (), brakeSprite = Child (root.transform, "brake").AddComponent<Image> (),
-				slowMotionBGGO = Child (root.transform, "slowmotionBG"), slowMotionFGGO = root.transform.FindChild ("slowmotionFG").gameObject, slowMotionClickArea = Child (root.transform, "slowmotionButton") };
+				slowMotionBGGO = Child (root.transform, "slowmotionBG"), slowMotionFGGO = fg, slowMotionClickArea = Child (root.transform, "slowmotionButton") };
 		})).ToArray ();
 		hud.steeringWheelCameraGO = Child (hud, "steeringWheelCamera", false);
 		hud.steeringWheelTransform = Child (car, "steeringWheel").transform;
