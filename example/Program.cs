@@ -113,7 +113,7 @@ public static class Program {
 		popup.buttonTemplate = Child (popup, "buttonTemplate", false);
 		popup.buttonTemplate.AddComponent<Button> ();
 		popup.buttonTemplate.AddComponent<Image> ();
-		popup.buttonTemplate.AddComponent<Text> ();
+		Child (popup.buttonTemplate.transform, "label").AddComponent<Text> ();
 		popup.buttonColors = new[] { new Color (0.5f, 0.5f, 0.5f) };
 		var loading = Make<LoadingController> ("Loading");
 		loading.container = Child (loading, "container", false);

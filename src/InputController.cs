@@ -168,11 +168,9 @@ public class InputController : MonoBehaviour {
 			if (pausePressed != null) {
 				pausePressed.Invoke ();
 			}
-	
+			CytarenSdk.Instance.ShowInterstitial();
+			CytarenSdk.Instance.CloseBanner();
 		}
-		
-		CytarenSdk.Instance.ShowInterstitial();
-		CytarenSdk.Instance.CloseBanner();
 	}
 	
 	public void restartClicked () {

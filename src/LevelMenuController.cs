@@ -38,6 +38,9 @@ public class LevelMenuController : MonoBehaviour {
 	private IEnumerator buttonLevelClickedRoutine (LevelData level) {
 		if (level.isReleased) {
 			if (level.isUnlocked) {
+				if (level.downloader != null && !level.downloader.isDone) {
+					yield break;
+				}
 				if (level.streamed && level.downloader == null && !Application.CanStreamedLevelBeLoaded (level.id)) {
 					level.downloader = WWW.LoadFromCacheOrDownload(levelDownloadUrl(level.id), 1);
 					yield return level.downloader;

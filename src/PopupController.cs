@@ -30,7 +30,7 @@ public class PopupController : MonoBehaviour {
 		GameObject button = Instantiate (instance.buttonTemplate) as GameObject;
 		button.transform.SetParent (instance.buttonsTransform, false);
 		button.SetActive (true);
-		button.GetComponent<Text> ().text = label;
+		button.GetComponentsInChildren<Text> () [0].text = label;
 		button.GetComponent<Image> ().color = instance.buttonColors [(int)color];
 		button.GetComponent<Button> ().onClick.AddListener (() => {
 			instance.container.SetActive (false);

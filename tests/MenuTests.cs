@@ -52,7 +52,8 @@ public class MenuTests {
 		Menu ();
 		menu.buttonLevelClicked ("citynight");
 		Frames (2);
-		Assert.Equal ("%25", menu.levels[2].downloadLabel.text);
+		menu.buttonLevelClicked ("citynight");
+		Assert.Equal (("%25", ""), (menu.levels[2].downloadLabel.text, ApplicationController.selectedLevel));
 		Frames (2);
 		Environment.SetEnvironmentVariable ("BUNDLE_DIR", null);
 		Assert.Equal (("citynight", "", true), (ApplicationController.selectedLevel, State ("citynight"), Caching.IsVersionCached (menu.levelDownloadUrl ("citynight"), 1)));
@@ -66,7 +67,7 @@ public class MenuTests {
 		var popup = PopupController.instance;
 		Assert.Equal ((true, "ScriptLocalization.leveldownloaderrorBUNDLE_DIR is not set"), (popup.container.activeSelf, popup.messageText.text));
 		var ok = popup.buttonsTransform.GetComponentsInChildren<Button> ().Single ();
-		Assert.Equal ("ScriptLocalization.ok", ok.GetComponent<Text> ().text);
+		Assert.Equal ("ScriptLocalization.ok", ok.GetComponentsInChildren<Text> () [0].text);
 		ok.onClick.Invoke ();
 		Assert.Equal ((false, null, ""), (popup.container.activeSelf, menu.levels[2].downloader, ApplicationController.selectedLevel));
 	}

@@ -104,8 +104,9 @@ public class RaceTests {
 	[Fact]
 	public void PauseStopsTimeAndResumeRestoresIt () {
 		Race ();
-		Frames (155);
 		int ads = CytarenSdk.Instance.interstitials;
+		hud.pauseClicked ();
+		Frames (155);
 		hud.pauseClicked ();
 		Assert.Equal ((true, true, false, false, 0f, ads + 1), (PauseController.isOpen, Shown ("pauseScreen"), hud.pauseButtonGO.activeSelf, CytarenSdk.Instance.bannerShown, Time.timeScale, CytarenSdk.Instance.interstitials));
 		hud.resumeClicked ();

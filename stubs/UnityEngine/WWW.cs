@@ -38,7 +38,7 @@ namespace UnityEngine {
 
 	public static class Caching {
 		public static bool IsVersionCached (string url, int version) => WWW.cached.Contains ((url, version));
-		public static bool ClearCache () { WWW.cached.Clear (); return true; }
+		public static void ClearCache () => WWW.cached.Clear ();
 	}
 
 	public static class Application {
