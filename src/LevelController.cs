@@ -78,7 +78,7 @@ public class LevelController : MonoBehaviour {
 			foreach (int tileType in tileTypes) {
 				if (activeTile.tileType == tileType) {
 					// Duplicate the object
-					GameObject newTile = Instantiate (activeTile.gameObject) as GameObject;
+					GameObject newTile = Instantiate (activeTile.gameObject);
 					newTile.name = activeTile.name;
 					newTile.transform.SetParent (transform, false);
 					usableTiles.Add (newTile.GetComponent<LevelTile> ());
@@ -99,7 +99,7 @@ public class LevelController : MonoBehaviour {
 		
 		foreach (LevelTile activeTile in activeTiles) {
 			if (activeTile.tileType == tileType) {
-				GameObject newTile = Instantiate (activeTile.gameObject) as GameObject;
+				GameObject newTile = Instantiate (activeTile.gameObject);
 				newTile.name = activeTile.name;
 				newTile.transform.SetParent (transform, false);
 				usableTiles.Add (newTile.GetComponent<LevelTile> ());
@@ -169,7 +169,7 @@ public class LevelController : MonoBehaviour {
 		
 		foreach (LevelTile usableTile in usableTiles) {
 			for (int i = 0; i < Mathf.Max (usableTile.maxRepeat, 2); i++) {
-				GameObject newGO = Instantiate (usableTile.gameObject) as GameObject;
+				GameObject newGO = Instantiate (usableTile.gameObject);
 				newGO.name = usableTile.name;
 				newGO.transform.SetParent (transform, false);
 				newUsableTiles.Add (newGO.GetComponent<LevelTile> ());

@@ -27,7 +27,7 @@ public class PopupController : MonoBehaviour {
 	}
 
 	public static void addButton (string label, UnityAction action, PopupButtonColor color) {
-		GameObject button = Instantiate (instance.buttonTemplate) as GameObject;
+		GameObject button = Instantiate (instance.buttonTemplate);
 		button.transform.SetParent (instance.buttonsTransform, false);
 		button.SetActive (true);
 		button.GetComponentsInChildren<Text> () [0].text = label;
