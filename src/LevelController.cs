@@ -49,7 +49,7 @@ public class LevelController : MonoBehaviour {
 		if (currentRepeatCount < totalRepeatCount) {
 			return getUsableTileWithType (lastTile.tileType);
 		}
-		LevelTile nextTile = getNextTilewithTypes (lastTile.nextTileTypes);
+		LevelTile nextTile = getNextTileWithTypes (lastTile.nextTileTypes);
 		if (nextTile == null) {
 			nextTile = getUsableTileWithType (lastTile.tileType);
 		}
@@ -58,7 +58,7 @@ public class LevelController : MonoBehaviour {
 		return nextTile;
 	}
 	
-	private LevelTile getNextTilewithTypes (int[] tileTypes) {
+	private LevelTile getNextTileWithTypes (int[] tileTypes) {
 		for (int i = 0; i < tileTypes.Length; i++) {
 			int temp = tileTypes [i];
 			int randomIndex = Random.Range (i, tileTypes.Length);
