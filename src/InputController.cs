@@ -340,11 +340,11 @@ public class InputController : MonoBehaviour {
 		} else if (controlMode == ControlMode.GYRO) {
 			float deltaAngle = GetSteeringAngleDelta();
 			if (deltaAngle >= DELTA_MAX) {
-				steeringAngle = (Mathf.Clamp (Input.acceleration.x*sensitivity, -1f, 1f));
-				steeringAngle_temp = (Mathf.Clamp (Input.acceleration.x*sensitivity, -1f, 1f));
+				steeringAngle = Mathf.Clamp (Input.acceleration.x*sensitivity, -1f, 1f);
+				steeringAngle_temp = Mathf.Clamp (Input.acceleration.x*sensitivity, -1f, 1f);
 			} else {
-				steeringAngle = (Mathf.Clamp (last_steering_x*sensitivity, -1f, 1f));
-				steeringAngle_temp = (Mathf.Clamp (last_steering_x*sensitivity, -1f, 1f));
+				steeringAngle = Mathf.Clamp (last_steering_x*sensitivity, -1f, 1f);
+				steeringAngle_temp = Mathf.Clamp (last_steering_x*sensitivity, -1f, 1f);
 			}
 
 			steeringWheelTransform.localEulerAngles = new Vector3 (25, 0f, -38*steeringAngle_temp);
